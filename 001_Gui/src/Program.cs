@@ -1,0 +1,21 @@
+namespace Gui
+{
+    using System;
+    using System.Windows.Forms;
+
+    using TtcCommon;
+
+    static class Program {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            Application.Run(new MainForm());
+        }
+    }
+}
