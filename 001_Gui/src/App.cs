@@ -29,6 +29,7 @@ namespace Gui {
 
         private void Init() {
             InitDirs();
+            _settings = UserSettings.Read();
             StaticAliases.Init();
         }
 

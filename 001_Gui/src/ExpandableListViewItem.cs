@@ -263,27 +263,27 @@ namespace Gui
             {
                 if (IsRepresentingDomain)
                 {
-                    Driver.Instance.SetGroupSecurityLevel(GroupId, (Status == FilterStatus.Blocked) ? FilterStatus.Allowed : FilterStatus.Blocked);
+                    Driver.Instance.SetGroupSecurityLevel(GroupId, (Status == FilterStatus.Block) ? FilterStatus.Allow : FilterStatus.Block);
                 }
                 else if (Parent != null)
                 {
-                    if (Parent.Status == FilterStatus.Blocked)
+                    if (Parent.Status == FilterStatus.Block)
                     {
-                        if (Status == FilterStatus.Blocked)
-                            Driver.Instance.SetTRSecurityLevel(Handle, FilterStatus.Allowed);
+                        if (Status == FilterStatus.Block)
+                            Driver.Instance.SetTRSecurityLevel(Handle, FilterStatus.Allow);
                         else
                             Driver.Instance.SetTRInherit(Handle, true);
                     }
                     else
                     {
-                        if (Status == FilterStatus.Blocked)
+                        if (Status == FilterStatus.Block)
                             Driver.Instance.SetTRInherit(Handle, true);
                         else
-                            Driver.Instance.SetTRSecurityLevel(Handle, FilterStatus.Blocked);
+                            Driver.Instance.SetTRSecurityLevel(Handle, FilterStatus.Block);
                     }
                 }
                 else
-                    Driver.Instance.SetTRSecurityLevel(Handle, (Status == FilterStatus.Blocked) ? FilterStatus.Allowed : FilterStatus.Blocked);
+                    Driver.Instance.SetTRSecurityLevel(Handle, (Status == FilterStatus.Block) ? FilterStatus.Allow : FilterStatus.Block);
             }
             catch
             {
@@ -315,6 +315,6 @@ namespace Gui
         }
 
         public TRBase Parent { get; set; }
-        public bool IsBlocked { get { return Status == FilterStatus.Allowed; } }
+        public bool IsBlocked { get { return Status == FilterStatus.Block; } }
     }
 }

@@ -1039,7 +1039,7 @@ namespace Gui
             }
             foreach (TRBase trb in listTRs.SelectedTRs)
             {
-                if (!e.AlternativeAction && listTRs.SelectedSubItem == SubItemId.Reputation)
+                if (!e.AlternativeAction && listTRs.SelectedSubItem == SubItemId.Body)
                 {
                     trb.ToggleSecurityLevel();
                 }

@@ -13,13 +13,13 @@ namespace Gui {
         public ReputationCategory Category {
             get {
                 if (Value < 0)
-                    return ReputationCategory.Red; // This is reputation default
+                    return ReputationCategory.Low; // This is reputation default
 
                 if (Value < 40)
-                    return ReputationCategory.Yellow;
+                    return ReputationCategory.Medium;
 
                 if (Value > 60)
-                    return ReputationCategory.Green;
+                    return ReputationCategory.High;
 
                 return ReputationCategory.Unknown;
             }

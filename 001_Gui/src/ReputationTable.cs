@@ -160,7 +160,7 @@ namespace Gui {
                 Reputation rep = new Reputation(reputationValue);
 
                 if (handle.id != 0 && 
-                        rep.Category != ReputationCategory.Red &&
+                        rep.Category != ReputationCategory.Low &&
                         !noOrg)
                 {
                     ApplyReputation(handle, rep);

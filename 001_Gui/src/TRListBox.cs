@@ -245,11 +245,11 @@ public class TRListBox : ListBox
   {
     switch (cat)
     {
-      case ReputationCategory.Trustworthy: return LowReputationColor;
-      case ReputationCategory.Neutral:
+      case ReputationCategory.Low: return LowReputationColor;
+      case ReputationCategory.Medium:
       case ReputationCategory.Unknown: return MediumReputationColor;
-      case ReputationCategory.Suspicious: return UncategorizedColor;
-      case ReputationCategory.Malicious: return HighReputationColor;
+      case ReputationCategory.Reset: return UncategorizedColor;
+      case ReputationCategory.High: return HighReputationColor;
     }
     return UncategorizedColor;
   }

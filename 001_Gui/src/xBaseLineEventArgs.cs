@@ -1,5 +1,4 @@
 using System;
-using WelterixCommon.Data;
 
 namespace Gui
 {
@@ -7,5 +6,15 @@ namespace Gui
 
     public class xBaseLineEventArgs : EventArgs
     {
+        public BaseLine Line;
+        public Organization Org;
+        public bool AltAction;
+
+        public xBaseLineEventArgs(BaseLine line, Organization org, bool altAction)
+        {
+            Line = line;
+            Org = org;
+            AltAction = altAction;
+        }
     }
 }

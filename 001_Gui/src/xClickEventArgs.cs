@@ -1,5 +1,5 @@
 using System;
-using WelterixCommon.Data;
+using System.Drawing;
 
 namespace Gui
 {
@@ -7,6 +7,13 @@ namespace Gui
 
     public class xClickEventArgs : EventArgs
     {
-        public bool Left;
+        public bool AlternativeAction;
+        public Point Location;
+
+        public xClickEventArgs(bool alternativeAction, Point location)
+        {
+            AlternativeAction = alternativeAction;
+            Location = location;
+        }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using WelterixCommon.Data;
+using System.Drawing;
 
 namespace Gui
 {
@@ -9,5 +9,15 @@ namespace Gui
     {
         public String sourceIpAddress;
         public String destIpAddress;
+        public TrafficEndpoint TE;
+        public bool AltAction;
+        public Point Location;
+
+        public xEndpointEventArgs(TrafficEndpoint te, bool altAction, Point location)
+        {
+            TE = te;
+            AltAction = altAction;
+            Location = location;
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ServiceProcess;
+using TtcCommon;
 using WelterixCommon;
 
 namespace TorraVex
