@@ -152,7 +152,12 @@ namespace Tests
         /// </summary>
         protected void Click(string text, MouseButtons button = MouseButtons.Left)
         {
-            var r = List.GetItemRectangle(List.Items.IndexOf(Item(text)));
+            Click(List.Items.IndexOf(Item(text)), button);
+        }
+
+        protected void Click(int index, MouseButtons button = MouseButtons.Left)
+        {
+            var r = List.GetItemRectangle(index);
             var e = new MouseEventArgs(button, 1, r.X + 5, r.Y + r.Height / 2, 0);
             Call(List, "OnMouseDown", e);
             Call(List, "OnMouseUp", e);
@@ -166,7 +171,7 @@ namespace Tests
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                var dlg = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                var dlg = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !(f is MainForm));
                 if (dlg == null)
                     return;
                 timer.Stop();
