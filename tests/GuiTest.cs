@@ -26,6 +26,7 @@ namespace Tests
         protected static readonly string Firefox = "/opt/pf/mozilla firefox/firefox.exe";
         protected static readonly string Updater = "/opt/tools/updater.exe";
         protected MainForm Form;
+        private List<System.Windows.Forms.Timer> _timers = new List<System.Windows.Forms.Timer>();
 
         protected GuiTest()
         {
@@ -46,6 +47,7 @@ namespace Tests
 
         public void Dispose()
         {
+            _timers.ForEach(t => t.Dispose());
             if (Form != null)
             {
                 Call(Get(Form, "_reputationTable"), "StopWorkers");
@@ -166,9 +168,10 @@ namespace Tests
         /// <summary>
         /// Runs act on the dialog of type T once it is open.
         /// </summary>
-        protected static void WhenOpen<T>(Action<T> act) where T : Form
+        protected void WhenOpen<T>(Action<T> act) where T : Form
         {
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            _timers.Add(timer);
             timer.Tick += (s, e) =>
             {
                 var dlg = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !(f is MainForm));
