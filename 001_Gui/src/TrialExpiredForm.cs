@@ -11,7 +11,7 @@ namespace Gui
         {
             InitializeComponent();
 
-            Text = "Hacker Deterrent";
+            Text = "Deterrent - Trial expired";
         }
     }
 }
