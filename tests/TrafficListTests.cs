@@ -55,7 +55,7 @@ namespace Tests
             Assert.Contains("Example.org—pending", lines);
             Assert.DoesNotContain(lines, l => l.Contains("127.0.0.1") || l.Contains("Loopback"));
 
-            // the non-browser program shows under its domain and under its host, the browser nowhere
+            // the non-browser program shows under its hosts, the browser nowhere
             Click("Example ISP", System.Windows.Forms.MouseButtons.Right);
             lines = Lines();
             Assert.Equal("updater", lines[lines.IndexOf("198.51.100.7") + 1]);

@@ -37,7 +37,7 @@ namespace TtcCommon
         public bool Contains(string name)
         {
             lock (this)
-                return name != null && _set.ContainsKey(name);
+                return _set.ContainsKey(name);
         }
 
         public void Serialize(string xmlFilePathName)

@@ -10,7 +10,7 @@ namespace WelterixCommon
     {
         private static readonly object _lock = new object();
 
-        public static string LogFile
+        private static string LogFile
         {
             get { return Path.Combine(Path.GetDirectoryName(typeof(Logger).Assembly.Location), "Hdet.log"); }
         }
