@@ -38,18 +38,24 @@ namespace Tests
             var exe = Path.Combine(Work, "pf", "Mozilla Firefox", "firefox.exe");
             Directory.CreateDirectory(Path.GetDirectoryName(exe));
             File.WriteAllText(exe, "");
-            string[] found = null, removed = null;
+            string[] found = null, reopened = null, removed = null;
+            WhenOpen<BrowsersForm>(dlg => { found = Listed(dlg); dlg.Close(); });
+            Open();
+            Assert.Equal(new[] { exe.ToLower() }, found);
+            WhenOpen<BrowsersForm>(dlg => { reopened = Listed(dlg); dlg.Close(); });
+            Call(Form, "ShowBrowsersForm");
+            Assert.Equal(found, reopened);
+
+            // Cancelled: the next start searches again
             WhenOpen<BrowsersForm>(dlg =>
             {
-                found = Listed(dlg);
                 ((ListView)Get(dlg, "listViewBrowsers")).Items[0].Selected = true;
                 Press(dlg, "buttonRemove");
                 removed = Listed(dlg);
                 Press(dlg, "buttonAuto");
                 Press(dlg, "buttonOK");
             });
-            Open();
-            Assert.Equal(new[] { exe.ToLower() }, found);
+            Restart();
             Assert.Empty(removed);
             Assert.True(App.Instance.Browsers.Contains(exe));
 
@@ -143,6 +149,9 @@ namespace Tests
             Form.Location = new Point(40, 50);
 
             Restart();
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies().Length;
+            App.Instance.SaveTables();
+            Assert.Equal(assemblies, AppDomain.CurrentDomain.GetAssemblies().Length);
             Assert.True(App.Instance.BlockedOrgs.Contains("Evil Corp"));
             Assert.True(App.Instance.Browsers.Contains(Firefox));
             Assert.Equal("Hello", App.Instance.MessageTable.Items["Hello"].Txt);

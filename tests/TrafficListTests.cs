@@ -105,7 +105,7 @@ namespace Tests
             var dns = props.SelectMany(p => p.DnsAddresses).First(d => d.AddressFamily == AddressFamily.InterNetwork);
             KeepBrowsers(Firefox);
             Feed(Updater + "|" + local, Updater + "|" + gateway, Updater + "|" + dns,
-                 Updater + "|192.168.1.10", Updater + "|224.0.0.251");
+                 Updater + "|192.168.1.10", Updater + "|224.0.0.251", Updater + "|224.0.1.1");
             Open();
             Refresh();
             Assert.Contains("This PC—IPv4 Address 1", Lines());
@@ -113,6 +113,7 @@ namespace Tests
             Assert.Contains("DNS Server—IPv4 Address 1", Lines());
             Assert.Contains("Local Device", Lines());
             Assert.Contains("Link Multicast", Lines());
+            Assert.Contains("Global Multicast", Lines());
 
             Click("DNS Server—IPv4 Address 1");
             Refresh();

@@ -131,8 +131,9 @@ namespace Gui {
                                             _blockedOrgs, "BlackListedOrganizations");
             HelperFunctions.SerializeObject(Path.Combine(Instance.DataPath, @"messages1.xml"),
                                             _msgTable, "MessagesFromServer");
-            HelperFunctions.SerializeObject(Path.Combine(Instance.DataPath, @"browsers.xml"),
-                                            _browsers, "Browsers");
+            if (!InitBrowsers)
+                HelperFunctions.SerializeObject(Path.Combine(Instance.DataPath, @"browsers.xml"),
+                                                _browsers, "Browsers");
         }
     };
 }

@@ -23,7 +23,6 @@ namespace Gui
             if (App.Instance.InitBrowsers)
             {
                 SearchBrowsers();
-                App.Instance.InitBrowsers = false;
             }
             else
             {
@@ -40,7 +39,8 @@ namespace Gui
             var dirs = new List<string>();
             if (IntPtr.Size == 8 || (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"))))
                 dirs.Add(Environment.GetEnvironmentVariable("ProgramW6432"));
-            dirs.Add(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
+            dirs.Add(Environment.GetFolderPath(IntPtr.Size == 8 ? Environment.SpecialFolder.ProgramFilesX86 :
+                Environment.SpecialFolder.ProgramFiles));
             return dirs;
         }
 
@@ -162,6 +162,7 @@ namespace Gui
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
+            App.Instance.InitBrowsers = false;
             App.Instance.Browsers.Set.Clear();
             foreach (var b in _browsers.Set)
                 App.Instance.Browsers.Add(b.Key);

@@ -197,7 +197,7 @@ namespace Gui
             // loopback?
             if ((!fIPv6 && addressValue == 0x7F000001) || (fIPv6 && (BitConverter.ToUInt64(bytes, 0) == 0) &&
                 (bytes[8] == 0 && bytes[9] == 0 && bytes[10] == 0 && bytes[11] == 0 &&
-                 bytes[12] == 0 && bytes[13] == 0 && bytes[14] == 0 && bytes[15] <= 0xFF)))
+                 bytes[12] == 0 && bytes[13] == 0 && bytes[14] == 0 && bytes[15] == 1)))
             {
                 type = IPAddressType.Loopback;
                 return "Loopback";
@@ -228,7 +228,7 @@ namespace Gui
             }
 
             // link multicast
-            if ((!fIPv6 && (addressValue & 0xFF000000u) == 0xE0000000u) || (fIPv6 && first == 0xFF && second == 0x02))
+            if ((!fIPv6 && (addressValue & 0xFFFFFF00u) == 0xE0000000u) || (fIPv6 && first == 0xFF && second == 0x02))
             {
                 type = IPAddressType.Multicast;
                 return "Link Multicast";
@@ -256,7 +256,7 @@ namespace Gui
             }
 
             // organization multicast
-            if ((!fIPv6 && (addressValue & 0xFFFF0000u) == 0xEFC00000u) || (fIPv6 && first == 0xFF && second == 0x08))
+            if ((!fIPv6 && (addressValue & 0xFFFC0000u) == 0xEFC00000u) || (fIPv6 && first == 0xFF && second == 0x08))
             {
                 type = IPAddressType.Multicast;
                 return "Organization Multicast";
@@ -361,7 +361,7 @@ namespace Gui
 
                                         // insert address
                                         IPAddress addressInstance = new IPAddress(value);
-                                        _map.Add(addressInstance, alias);
+                                        _map[addressInstance] = alias;
                                     }
                                 }
                             }
@@ -421,14 +421,14 @@ namespace Gui
 
                                                 // fill list
                                                 int total = 0;
-                                                for (uint current3 = start; current3 < end; current3++)
+                                                for (uint current3 = start; current3 <= end; current3++)
                                                 {
                                                     fillBytes = BitConverter.GetBytes(current3);
                                                     Array.Reverse(fillBytes);
 
                                                     // insert address
                                                     IPAddress addressInstance = new IPAddress(fillBytes);
-                                                    _map.Add(addressInstance, description);
+                                                    _map[addressInstance] = description;
                                                     total++;
                                                 }
                                             }
@@ -440,7 +440,7 @@ namespace Gui
                                     // single address
                                     IPAddress address = IPAddress.Parse(line.Substring(0, current).Trim());
                                     string description = line.Substring(current).Trim();
-                                    _map.Add(address, description);
+                                    _map[address] = description;
                                 }
                             }
                         }

@@ -19,6 +19,7 @@ namespace Gui
                 e.Graphics.FillRectangle(brush, ClientRectangle);
             using (var brush = new SolidBrush(ForeColor))
                 e.Graphics.DrawString(Text, Font, brush, ClientRectangle, sf);
+            sf.Dispose();
         }
     }
 }

@@ -593,9 +593,9 @@ public class TRListBox : ListBox
   protected override void OnPaint(PaintEventArgs e)
   {
     _1stNonBrowserOrg = true;
-    Region region = new Region(e.ClipRectangle);
-
-    e.Graphics.FillRegion(new System.Drawing.SolidBrush(BackColor), region);
+    using (Region region = new Region(e.ClipRectangle))
+    using (var brush = new System.Drawing.SolidBrush(BackColor))
+      e.Graphics.FillRegion(brush, region);
     e.Graphics.SmoothingMode =
       System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 

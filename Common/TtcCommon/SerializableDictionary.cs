@@ -11,6 +11,9 @@ namespace TtcCommon
     /// </summary>
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
     {
+        private static readonly XmlSerializer _keySerializer = new XmlSerializer(typeof(TKey), new XmlRootAttribute("key"));
+        private static readonly XmlSerializer _valueSerializer = new XmlSerializer(typeof(TValue), new XmlRootAttribute("value"));
+
         public SerializableDictionary() { }
 
         public SerializableDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
@@ -19,15 +22,12 @@ namespace TtcCommon
 
         public void ReadXml(XmlReader reader)
         {
-            var keySerializer = new XmlSerializer(typeof(TKey), new XmlRootAttribute("key"));
-            var valueSerializer = new XmlSerializer(typeof(TValue), new XmlRootAttribute("value"));
-
             reader.MoveToContent();
             while (reader.IsStartElement("item"))
             {
                 reader.ReadStartElement("item");
-                var key = (TKey)keySerializer.Deserialize(reader);
-                var value = (TValue)valueSerializer.Deserialize(reader);
+                var key = (TKey)_keySerializer.Deserialize(reader);
+                var value = (TValue)_valueSerializer.Deserialize(reader);
                 reader.ReadEndElement();
                 reader.MoveToContent();
                 this[key] = value;
@@ -36,14 +36,11 @@ namespace TtcCommon
 
         public void WriteXml(XmlWriter writer)
         {
-            var keySerializer = new XmlSerializer(typeof(TKey), new XmlRootAttribute("key"));
-            var valueSerializer = new XmlSerializer(typeof(TValue), new XmlRootAttribute("value"));
-
             foreach (var pair in this)
             {
                 writer.WriteStartElement("item");
-                keySerializer.Serialize(writer, pair.Key);
-                valueSerializer.Serialize(writer, pair.Value);
+                _keySerializer.Serialize(writer, pair.Key);
+                _valueSerializer.Serialize(writer, pair.Value);
                 writer.WriteEndElement();
             }
         }
