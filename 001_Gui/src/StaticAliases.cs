@@ -421,9 +421,9 @@ namespace Gui
 
                                                 // fill list
                                                 int total = 0;
-                                                for (uint current3 = start; current3 <= end; current3++)
+                                                for (ulong current3 = start; current3 <= end; current3++)
                                                 {
-                                                    fillBytes = BitConverter.GetBytes(current3);
+                                                    fillBytes = BitConverter.GetBytes((uint)current3);
                                                     Array.Reverse(fillBytes);
 
                                                     // insert address
