@@ -23,7 +23,7 @@ namespace Gui
         /// <summary>
         /// Contains specific addresses found on this machine.
         /// </summary>
-        private static Dictionary<IPAddress, string> _map1 = new Dictionary<IPAddress, string>();
+        private static Dictionary<IPAddress, string> _localMap = new Dictionary<IPAddress, string>();
 
         /// <summary>
         /// Contains predefined multicasts and all other addresses from the multicasts.txt file.
@@ -62,7 +62,7 @@ namespace Gui
             }
 
             // next, see if its a DNS or one of this computer's network addresses
-            if (_map1.TryGetValue(address, out value) || _dns.TryGetValue(address, out value))
+            if (_localMap.TryGetValue(address, out value) || _dns.TryGetValue(address, out value))
             {
                 type = IPAddressType.LocalArea;
                 return value;
@@ -74,9 +74,9 @@ namespace Gui
             // get link scope type
             if (address.AddressFamily == AddressFamily.InterNetworkV6)
             {
-                ulong test = BitConverter.ToUInt64(bytes, 0);
+                ulong prefix = BitConverter.ToUInt64(bytes, 0);
                 string scopeString;
-                switch (test)
+                switch (prefix)
                 {
                     case 0x01FF:
                         scopeString = "Interface";
@@ -137,20 +137,20 @@ namespace Gui
                             else if (bytes[12] == 0 && bytes[13] == 2)
                             {
                                 // swap bytes
-                                byte[] test2 = new byte[2];
-                                test2[0] = bytes[15];
-                                test2[1] = bytes[14];
-                                ushort test3 = BitConverter.ToUInt16(test2, 0);
-                                if (test3 >= 32768)
+                                byte[] swapped = new byte[2];
+                                swapped[0] = bytes[15];
+                                swapped[1] = bytes[14];
+                                ushort lastGroup = BitConverter.ToUInt16(swapped, 0);
+                                if (lastGroup >= 32768)
                                 {
                                     type = IPAddressType.Multicast;
-                                    return scopeString + " Multicast—SAP Dynamic Assignments—" + test3;
+                                    return scopeString + " Multicast—SAP Dynamic Assignments—" + lastGroup;
                                 }
-                                else if (test3 <= 32765)
+                                else if (lastGroup <= 32765)
                                 {
                                     type = IPAddressType.Multicast;
                                     return scopeString + " Multicast—Multimedia Conference Calls—" +
-                                        test3;
+                                        lastGroup;
                                 }
                             }
                             // Garmin Locator
@@ -167,13 +167,13 @@ namespace Gui
                     // Solicited Node Multicast
                     if (bytes[1] == 0x02 && bytes[10] == 0 && bytes[11] == 1 && bytes[12] == 0xFF)
                     {
-                        byte[] test2 = new byte[2];
-                        test2[0] = bytes[15];
-                        test2[1] = bytes[14];
-                        ushort test3 = BitConverter.ToUInt16(test2, 0);
+                        byte[] swapped = new byte[2];
+                        swapped[0] = bytes[15];
+                        swapped[1] = bytes[14];
+                        ushort lastGroup = BitConverter.ToUInt16(swapped, 0);
                         type = IPAddressType.Multicast;
                         return scopeString + " Net Multicast—IPv6—Solicited-Node—" + bytes[13] + ":" +
-                            test3;
+                            lastGroup;
                     }
                 }
             }
@@ -316,8 +316,8 @@ namespace Gui
                                     if (groups[0] == "FF0X")
                                     {
                                         value[0] = 0xFF;
-                                        byte[] replace = new byte[] { (byte)0x01, (byte)0x02,
-                                            (byte)0x03, (byte)0x04, (byte)0x05, (byte)0x08, (byte)0x0E };
+                                        byte[] replace = new byte[] { 0x01, 0x02,
+                                            0x03, 0x04, 0x05, 0x08, 0x0E };
                                         string[] scopeStrings = new string[7] { "Interface",
                                             "Link", "Realm", "Admin", "Site", "Organization", "Global" };
                                         for (int select = 0; select < 7; select++)
@@ -328,9 +328,9 @@ namespace Gui
                                             // now fill address value based on groups
                                             for (int index = 1; index < 8; index++)
                                             {
-                                                ushort current2 = ushort.Parse(groups[index],
+                                                ushort groupValue = ushort.Parse(groups[index],
                                                     System.Globalization.NumberStyles.HexNumber);
-                                                byte[] bytes = BitConverter.GetBytes(current2);
+                                                byte[] bytes = BitConverter.GetBytes(groupValue);
 
                                                 // reverse to establish network byte order
                                                 value[(index * 2) + 1] = bytes[0];
@@ -350,9 +350,9 @@ namespace Gui
                                         // fill address value based on groups
                                         for (int index = 0; index < 8; index++)
                                         {
-                                            ushort current2 = ushort.Parse(groups[index],
+                                            ushort groupValue = ushort.Parse(groups[index],
                                                 System.Globalization.NumberStyles.HexNumber);
-                                            byte[] bytes = BitConverter.GetBytes(current2);
+                                            byte[] bytes = BitConverter.GetBytes(groupValue);
 
                                             // reverse to establish network byte order
                                             value[(index * 2) + 1] = bytes[0];
@@ -384,13 +384,13 @@ namespace Gui
                                     // multiple range
 
                                     // try to parse from IP address
-                                    int current2 = current + 1;
-                                    current = line.IndexOfAny(new char[] { ' ', '\t' }, current2);
+                                    int endStart = current + 1;
+                                    current = line.IndexOfAny(new char[] { ' ', '\t' }, endStart);
                                     if (current >= 0)
                                     {
                                         // get end IP address
-                                        string addressEnd = line.Substring(current2,
-                                            current - current2).Trim();
+                                        string addressEnd = line.Substring(endStart,
+                                            current - endStart).Trim();
                                         string description = line.Substring(current).Trim();
 
                                         // build lhs address
@@ -398,9 +398,9 @@ namespace Gui
                                         if (parts.Length == 4)
                                         {
                                             // create byte array
-                                            for (int current3 = 0; current3 < 4; current3++)
+                                            for (int i = 0; i < 4; i++)
                                             {
-                                                fillBytes[3 - current3] = byte.Parse(parts[current3]);
+                                                fillBytes[3 - i] = byte.Parse(parts[i]);
                                             }
 
                                             // convert to uint value
@@ -411,25 +411,23 @@ namespace Gui
                                             if (parts.Length == 4)
                                             {
                                                 // create byte array
-                                                for (int current3 = 0; current3 < 4; current3++)
+                                                for (int i = 0; i < 4; i++)
                                                 {
-                                                    fillBytes[3 - current3] = byte.Parse(parts[current3]);
+                                                    fillBytes[3 - i] = byte.Parse(parts[i]);
                                                 }
 
                                                 // convert to uint value
                                                 uint end = BitConverter.ToUInt32(fillBytes, 0);
 
                                                 // fill list
-                                                int total = 0;
-                                                for (ulong current3 = start; current3 <= end; current3++)
+                                                for (ulong addressValue = start; addressValue <= end; addressValue++)
                                                 {
-                                                    fillBytes = BitConverter.GetBytes((uint)current3);
+                                                    fillBytes = BitConverter.GetBytes((uint)addressValue);
                                                     Array.Reverse(fillBytes);
 
                                                     // insert address
                                                     IPAddress addressInstance = new IPAddress(fillBytes);
                                                     _map[addressInstance] = description;
-                                                    total++;
                                                 }
                                             }
                                         }
@@ -500,7 +498,7 @@ namespace Gui
                             {
                                 if (fOpenVpnAdapter)
                                 {
-                                    name = String.Format("This PC—IPv4 OpenVPN Tunnel");
+                                    name = "This PC—IPv4 OpenVPN Tunnel";
                                 }
                                 else
                                 {
@@ -512,7 +510,7 @@ namespace Gui
                             {
                                 if (fOpenVpnAdapter)
                                 {
-                                    name = String.Format("This PC—IPv6 OpenVPN Tunnel");
+                                    name = "This PC—IPv6 OpenVPN Tunnel";
                                 }
                                 else
                                 {
@@ -522,7 +520,7 @@ namespace Gui
                             }
                             try
                             {
-                                _map1.Add(address, name);
+                                _localMap.Add(address, name);
                             }
                             catch
                             {
@@ -542,7 +540,7 @@ namespace Gui
                             {
                                 if (fOpenVpnAdapter)
                                 {
-                                    name = String.Format("Internet Gateway—IPv4 OpenVPN Tunnel");
+                                    name = "Internet Gateway—IPv4 OpenVPN Tunnel";
                                 }
                                 else
                                 {
@@ -554,7 +552,7 @@ namespace Gui
                             {
                                 if (fOpenVpnAdapter)
                                 {
-                                    name = String.Format("Internet Gateway—IPv6 OpenVPN Tunnel");
+                                    name = "Internet Gateway—IPv6 OpenVPN Tunnel";
                                 }
                                 else
                                 {
@@ -564,7 +562,7 @@ namespace Gui
                             }
                             try
                             {
-                                _map1.Add(address, name);
+                                _localMap.Add(address, name);
                             }
                             catch
                             {
@@ -584,7 +582,7 @@ namespace Gui
                             {
                                 if (fOpenVpnAdapter)
                                 {
-                                    name = String.Format("DNS Server—IPv4 OpenVPN Tunnel");
+                                    name = "DNS Server—IPv4 OpenVPN Tunnel";
                                 }
                                 else
                                 {
@@ -596,7 +594,7 @@ namespace Gui
                             {
                                 if (fOpenVpnAdapter)
                                 {
-                                    name = String.Format("DNS Server—IPv6 OpenVPN Tunnel");
+                                    name = "DNS Server—IPv6 OpenVPN Tunnel";
                                 }
                                 else
                                 {
