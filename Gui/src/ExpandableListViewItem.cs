@@ -171,8 +171,8 @@ namespace Gui
                     points++;
                     if (points == 2)
                     {
-                        var first_level_domain = host.Substring(index + 1);
-                        if (App.Instance.TwoTieredSet.Contains(first_level_domain))
+                        var suffix = host.Substring(index + 1);
+                        if (App.Instance.TwoTieredSet.Contains(suffix))
                         {
                             index--;
                             continue;
@@ -195,9 +195,8 @@ namespace Gui
         }
 
 
-        public static void CrackHostName(string hostName, out string _domain, out string _subdomain)
+        public static void CrackHostName(string host, out string domain, out string subdomain)
         {
-            var host = hostName;
             var index = GetSplitIndexNew(host);
             if (index < 0) // new algorithm failed
                 index = GetSplitIndexOld(host);
@@ -205,15 +204,15 @@ namespace Gui
                 index--;
 
             var d1 = host.Substring(index + 1);
-            _domain = d1.Length > 1 ? char.ToUpper(d1[0]) + d1.Substring(1) : d1.ToUpper() ;
+            domain = d1.Length > 1 ? char.ToUpper(d1[0]) + d1.Substring(1) : d1.ToUpper() ;
 
             if (index > 0)
             {
-                _subdomain = host.Substring(0, index);
+                subdomain = host.Substring(0, index);
             }
             else
             {
-                _subdomain = string.Empty;
+                subdomain = string.Empty;
             }
         }
 
@@ -293,7 +292,7 @@ namespace Gui
         }
 
         public Reputation Reputation { get; set; }
-        public ReputationCategory ReputationCategory { get { return (ReputationCategory)(int)_info.reputation; } }
+        public ReputationCategory ReputationCategory { get { return (ReputationCategory)_info.reputation; } }
         public bool IsRepresentingDomain { get { return (Handle.id == uint.MaxValue); } }
         public bool IsShowEndpoints { get { return _info.ShowEndpoints; } }
 

@@ -167,8 +167,8 @@ namespace Gui {
                 }
 
                 if (!noOrg) {
-                    TRBase.CrackHostName(handle.HostName, out string subname, out string domName);
-                    if (string.IsNullOrEmpty(domName))
+                    TRBase.CrackHostName(handle.HostName, out string domain, out string subdomain);
+                    if (string.IsNullOrEmpty(subdomain))
                         noOrg = true;
                 }
                 
