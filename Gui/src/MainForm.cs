@@ -63,7 +63,7 @@ namespace Gui
             listTRs.xClickEndpoint += new xEndpointEventHandler(listTRs_xToggleEndpoint);
             listTRs.xClickBaseLine += new xBaseLineEventHandler(listTRs_xClickBaseLine);
 
-            _timer.Interval = (int)(1000 / _ticksPerSec);
+            _timer.Interval = 1000 / _ticksPerSec;
             _timer.Tick += new EventHandler(timer_Tick);
             _timer.Start();
 
@@ -480,7 +480,7 @@ namespace Gui
                 }
 
                 nonBrowserSeen = true;
-                if (pi.ExeName == "svchost.exe" && isDNSAddr != false)
+                if (pi.ExeName == "svchost.exe" && isDNSAddr)
                 {
                     if (pi.Info.status != FilterStatus.Allow)
                     {
@@ -592,8 +592,8 @@ namespace Gui
             dom.GroupId = groupId;
             dom.nonBrowser = nonBrowser;
 
-            string t;
-            TRBase.CrackHostName(ti.handle.HostName, out dom.Name, out t);
+            string subdomain;
+            TRBase.CrackHostName(ti.handle.HostName, out dom.Name, out subdomain);
             dom.Name = dom.Name.ToLower();
             return dom;
         }
@@ -760,7 +760,7 @@ namespace Gui
                     //  for domains no need to send geoloc request, just repn
                     //
                     TRHandle h = new TRHandle(search.Name);
-                    h.id = 0xffffffff;
+                    h.id = uint.MaxValue;
                     
                     Reputation rep = _reputationTable.GetTRReputation(h);
                     if (rep != null)
@@ -950,8 +950,7 @@ namespace Gui
                     if (groupCount == 0)
                     {
                         groupCount = 1;
-                        uint[] g = { 0 };
-                        groups = g;
+                        groups = new uint[] { 0 };
                     }
 
                     for (int j = 0; j < groupCount; j++)
@@ -1225,7 +1224,7 @@ namespace Gui
         {
             using (ColorsForm cf = new ColorsForm(_colorScheme, listTRs))
             {
-                DialogResult r = cf.ShowDialog(this);
+                cf.ShowDialog(this);
             }
         }
 
