@@ -103,7 +103,6 @@ public class TRListBox : ListBox
     var index = this.IndexFromPoint(e.Location);
     if (index < 0 || index >= Items.Count)
       return;
-    var itemRect = GetItemRectangle(index);
     if (Items[index] is TrafficEndpoint)
     {
       if (xClickEndpoint != null)
@@ -128,7 +127,7 @@ public class TRListBox : ListBox
         var line = (BaseLine)Items[index];
         if (line.IsOrganization)
           if (xClickBaseLine != null)
-            xClickBaseLine(this, new xBaseLineEventArgs((BaseLine)line, null, false));
+            xClickBaseLine(this, new xBaseLineEventArgs(line, null, false));
       }
       return;
     }
@@ -366,8 +365,7 @@ public class TRListBox : ListBox
 
       var width = e.Bounds.Height;
       var x = 3 + _orgIndent + (CalcIndent(e.Bounds) * 2);
-      var tag = te;
-      var silent = tag.SilentInterval;
+      var silent = te.SilentInterval;
     
       if (silent < TimeSpan.FromSeconds(7))
       {
@@ -578,7 +576,7 @@ public class TRListBox : ListBox
       }
       if (Items[e.Index] is ProcessInfoLine)
       {
-        DrawProcLine((ProcessInfoLine)(Items)[e.Index], e);
+        DrawProcLine((ProcessInfoLine)Items[e.Index], e);
         return;
       }
       if(Items[e.Index]  is SeparatorLine)
