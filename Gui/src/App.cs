@@ -21,7 +21,7 @@ namespace Gui {
         private Dictionary<string, OrganizationInfo> _orgsInfo = new Dictionary<string, OrganizationInfo>();
         private HostSet _browsers = new HostSet();
 
-        public HashSet<string> _twoTieredSet = new HashSet<string>();
+        private HashSet<string> _twoTieredSet = new HashSet<string>();
 
         private MessageTable _msgTable = new MessageTable();
 
@@ -104,9 +104,9 @@ namespace Gui {
 
                 using (var ms = new MemoryStream(data)) {
                     using (var reader = new StreamReader(ms)) {
-                        string groupName;
-                        while ((groupName = reader.ReadLine()) != null)
-                            _twoTieredSet.Add(groupName);
+                        string suffix;
+                        while ((suffix = reader.ReadLine()) != null)
+                            _twoTieredSet.Add(suffix);
                     }
                 }
             } catch { }

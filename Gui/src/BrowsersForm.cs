@@ -26,10 +26,10 @@ namespace Gui
             }
             else
             {
-                foreach (var key in App.Instance.Browsers.Set)
+                foreach (var pair in App.Instance.Browsers.Set)
                 {
-                    if (_browsers.Add(key.Key))
-                        AddInList(key.Key);
+                    if (_browsers.Add(pair.Key))
+                        AddInList(pair.Key);
                 }
             }
 		}
